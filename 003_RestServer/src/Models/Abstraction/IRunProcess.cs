@@ -1,0 +1,7 @@
+namespace RestServer.Models.Abstraction
+{
+    internal interface IRunProcess
+    {
+        void Start();
+    }
+}

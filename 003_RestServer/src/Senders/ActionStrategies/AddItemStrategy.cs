@@ -1,0 +1,58 @@
+using System.Xml.Linq;
+using RestServer.Senders.ZalnoTo.Models.General;
+using System;
+using System.Linq;
+
+namespace RestServer.Senders.ActionStrategies
+{
+    // ReSharper disable once ClassNeverInstantiated.Global
+    internal class AddItemStrategy : ActionStrategy
+    {
+        /// <summary>
+        /// Builds one ADD_ITEM line from a check event. Every call makes a new Id, so calling it
+        /// twice for the same event yields two distinct lines.
+        /// </summary>
+        public override DataToSendModel GetActionModel(XElement xElement)
+        {
+            var dvrguid = Config?.Outputs?.Dvrguid;
+
+            var postypeid = Config?.Outputs?.Postypeid;
+
+            // Any null link in the config chain, or no matching assignment, leaves this null, and
+            // the default camera is used.
+            var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
+                ?.ToList()
+                .Find(x => x?.TerminalNumber == GetValue(xElement, CheckNumberPath?.ToList()));
+
+            // If neither an assigned nor a default camera is configured, Camera is sent as an
+            // empty string.
+            var camera = cameraAssignment?.CameraNumber ?? Config?.Outputs?.DefaultCameraNumber;
+
+            return new DataToSendModel
+            {
+                Id = Guid.NewGuid().ToString(),
+                Dvrguid = dvrguid ?? "",
+                Transid = GetValue(xElement, CheckNumberPath.ToList()),
+                Systime = DateTime.Now.ToString("yyyy-MM-dd h:mm:ss.fff"),
+                Postime = GetValue(xElement, LocalDatePath.ToList())  + " " + GetValue(xElement, LocalTimePath.ToList()),
+                Linetypeid = "2",
+                Posaction = "ADD_ITEM",
+                Postypeid = string.IsNullOrEmpty(postypeid) ? "18" : postypeid,
+                Termid = GetValue(xElement, WorkstationObjectNumberPath.ToList()),
+                Camera = camera ?? "",
+                Empid = GetValue(xElement, EmployeeObjectNumberPath.ToList()),
+                Empname = GetValue(xElement, EmployeeFirstNamePath.ToList()) + ' ' +
+                          GetValue(xElement, EmployeeLastNamePath.ToList()),
+                Mgrid = "",
+                Mgrname = "",
+                Tableid = "",
+                Descrip = GetValue(xElement, MenuItemNamePath.ToList()),
+                Miscdescrip = "",
+                Sku = "",
+                Qty = GetValue(xElement, MenuItemCountPath.ToList()),
+                Amount = GetValue(xElement, MenuItemTotalPath.ToList()),
+                Miscamount = ""
+            };
+        }
+    }
+}

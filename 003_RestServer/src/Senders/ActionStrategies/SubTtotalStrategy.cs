@@ -1,0 +1,56 @@
+using RestServer.Senders.ZalnoTo.Models.General;
+using System;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace RestServer.Senders.ActionStrategies
+{
+    // ReSharper disable once ClassNeverInstantiated.Global
+    internal class SubTtotalStrategy: ActionStrategy
+    {
+        /// <summary>
+        /// Builds one SUBTOTAL line whose Amount is the check subtotal; the other free fields stay
+        /// empty.
+        /// </summary>
+        public override DataToSendModel GetActionModel(XElement xElement)
+        {
+            var dvrguid = Config?.Outputs?.Dvrguid;
+
+            // A null or empty postype becomes "18" below.
+            var postypeid = Config?.Outputs?.Postypeid;
+
+            // Only the first matching assignment is used. With none, the default camera applies.
+            var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
+                ?.ToList()
+                .Find(x => x.TerminalNumber == GetValue(xElement, CheckNumberPath.ToList()));
+
+            // The value may be null here, and the model sends "" in that case.
+            var camera = cameraAssignment?.CameraNumber ?? Config?.Outputs?.DefaultCameraNumber;
+
+            return new DataToSendModel
+            {
+                Id = Guid.NewGuid().ToString(),
+                Dvrguid = dvrguid ?? "",
+                Transid = GetValue(xElement, CheckNumberPath.ToList()),
+                Systime = DateTime.Now.ToString("yyyy-MM-dd h:mm:ss.fff"),
+                Postime = GetValue(xElement, LocalDatePath.ToList())  + " " + GetValue(xElement, LocalTimePath.ToList()),
+                Linetypeid = "41",
+                Posaction = "SUBTOTAL",
+                Postypeid = string.IsNullOrEmpty(postypeid) ? "18" : postypeid,
+                Termid = GetValue(xElement, WorkstationObjectNumberPath.ToList()),
+                Camera = camera ?? "",
+                Empid = GetValue(xElement, EmployeeObjectNumberPath.ToList()),
+                Empname = GetValue(xElement, EmployeeFirstNamePath.ToList()) + ' ' + GetValue(xElement, EmployeeLastNamePath.ToList()),
+                Mgrid = "",
+                Mgrname = "",
+                Tableid = "",
+                Descrip = "",
+                Miscdescrip = "",
+                Sku = "",
+                Qty = "",
+                Amount = GetValue(xElement, CheckSubtotalPath.ToList()),
+                Miscamount = ""
+            };
+        }
+    }
+}
