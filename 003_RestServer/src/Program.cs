@@ -6,13 +6,14 @@ namespace RestServer
     using Models.Entities.Server;
     using Services.Config;
     using Services.Logging;
+    using Services.Process;
     using Services.Run;
 
     internal class Program
     {
         /// <summary>
-        /// The server runs on a worker task. Any key press requests cancellation and then Main
-        /// returns, ending the process.
+        /// The server runs on a worker task. Any key press requests cancellation and stops the
+        /// output workers, then Main returns, ending the process.
         /// </summary>
         private static void Main(string[] args)
         {
@@ -26,6 +27,7 @@ namespace RestServer
             Console.ReadKey();
 
             cancellationTokenSource.Cancel();
+            CloseListeners.Stop();
         }
     }
 }

@@ -5,7 +5,7 @@ namespace RestServer.Senders.ZalnoTo
     using System.IO;
     using System.Reflection;
     using System.Text;
-    using ZalnoTo.Creators.JSON;
+    using global::ZalnoTo.Creators.JSON;
     using Models.RequestsConfiguration;
     using Models.TransactionsRequests;
     using RestServer.Models.Enums;

@@ -1,4 +1,3 @@
-using Microsoft.Owin.Extensions;
 using Newtonsoft.Json.Serialization;
 using Owin;
 using Swashbuckle.Application;

@@ -1,4 +1,3 @@
-using RestServer.SyneNia.Simphony.DataMessage;
 using RestServer.Senders.ActionStrategies;
 using System;
 using System.Collections.Generic;

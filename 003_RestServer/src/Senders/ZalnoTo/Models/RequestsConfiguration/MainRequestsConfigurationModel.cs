@@ -2,6 +2,6 @@ namespace RestServer.Senders.ZalnoTo.Models.RequestsConfiguration
 {
     public class MainRequestsConfigurationModel
     {
-        public ZalnoTo.Models.RequestsConfiguration.RequestsConfiguration RequestsConfiguration { get; set; }
+        public global::ZalnoTo.Models.RequestsConfiguration.RequestsConfiguration RequestsConfiguration { get; set; }
     }
 }
