@@ -22,7 +22,7 @@ namespace RestServer.Senders.ActionStrategies
             // the default camera is used.
             var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
                 ?.ToList()
-                .Find(x => x?.TerminalNumber == GetValue(xElement, CheckNumberPath?.ToList()));
+                .Find(x => x?.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath?.ToList()));
 
             // If neither an assigned nor a default camera is configured, Camera is sent as an
             // empty string.

@@ -21,7 +21,7 @@ namespace RestServer.Senders.ActionStrategies
             // With no assignment list configured, the ?. chain gives null rather than throwing.
             var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
                 ?.ToList()
-                .Find(x => x.TerminalNumber == GetValue(xElement, CheckNumberPath.ToList()));
+                .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath.ToList()));
 
             // The assigned camera wins over the default. When both are null, the line below sends
             // "".

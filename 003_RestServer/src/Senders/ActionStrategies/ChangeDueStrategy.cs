@@ -22,7 +22,7 @@ namespace RestServer.Senders.ActionStrategies
             // duplicate terminal entries after it are ignored.
             var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
                 ?.ToList()
-                .Find(x => x.TerminalNumber == GetValue(xElement, CheckNumberPath.ToList()));
+                .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath.ToList()));
 
             // Falls back to the configured default camera when no assignment matches.
             var camera = cameraAssignment?.CameraNumber ?? Config?.Outputs?.DefaultCameraNumber;

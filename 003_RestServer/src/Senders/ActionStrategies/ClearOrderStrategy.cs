@@ -16,12 +16,12 @@ namespace RestServer.Senders.ActionStrategies
             string transactionId = GetValue(xElement, CheckNumberPath);
             string dvrguid = Config?.Outputs?.Dvrguid;
             string postypeid = Config?.Outputs?.Postypeid;
-            // The camera is looked up by comparing each assignment's TerminalNumber with the check
+            // The camera is looked up by comparing each assignment's TerminalNumber with the workstation
             // number; when nothing matches, the default camera from configuration is used, and an
             // empty string when that is missing too.
             string camera =
                 Config?.Outputs?.CloudOutput?.CamerasAssignments?.ToList()
-                    .Find(x => x.TerminalNumber == GetValue(xElement, CheckNumberPath))?.CameraNumber ??
+                    .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath))?.CameraNumber ??
                 Config?.Outputs?.DefaultCameraNumber;
 
             // A fresh GUID makes each record unique even when the same event arrives twice.

@@ -24,7 +24,7 @@ namespace RestServer.Senders.ActionStrategies
             // taken.
             var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
                 ?.ToList()
-                .Find(x => x.TerminalNumber == GetValue(xElement, CheckNumberPath.ToList()));
+                .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath.ToList()));
 
             // The result may still be null. Camera below turns that into "".
             var camera = cameraAssignment?.CameraNumber ?? Config?.Outputs?.DefaultCameraNumber;

@@ -26,7 +26,7 @@ namespace RestServer.Senders.ActionStrategies
             // No matching assignment means the default camera is used.
             var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
                 ?.ToList()
-                .Find(x => x.TerminalNumber == GetValue(xElement, CheckNumberPath.ToList()));
+                .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath.ToList()));
 
             // An empty string is sent when no camera is configured at all.
             var camera = cameraAssignment?.CameraNumber ?? Config?.Outputs?.DefaultCameraNumber;

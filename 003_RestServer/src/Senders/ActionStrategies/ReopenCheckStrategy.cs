@@ -22,7 +22,7 @@ namespace RestServer.Senders.ActionStrategies
             // camera is used.
             var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
                 ?.ToList()
-                .Find(x => x.TerminalNumber == GetValue(xElement, CheckNumberPath.ToList()));
+                .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath.ToList()));
 
             // The assigned camera is preferred, then the default, then "" in the model.
             var camera = cameraAssignment?.CameraNumber ?? Config?.Outputs?.DefaultCameraNumber;

@@ -16,11 +16,11 @@ namespace RestServer.Senders.ActionStrategies
             string discountPercentage = GetValue(xElement, DiscountPercentPath);
             string dvrguid = Config?.Outputs?.Dvrguid;
             string postypeid = Config?.Outputs?.Postypeid;
-            // Camera lookup matches TerminalNumber against the check number and falls back to the
+            // Camera lookup matches TerminalNumber against the workstation number and falls back to the
             // configured default camera, then to an empty string.
             string camera =
                 Config?.Outputs?.CloudOutput?.CamerasAssignments?.ToList()
-                    .Find(x => x.TerminalNumber == GetValue(xElement, CheckNumberPath))?.CameraNumber ??
+                    .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath))?.CameraNumber ??
                 Config?.Outputs?.DefaultCameraNumber;
 
             // Miscdescrip adds "%" only when a percent is present: "10" becomes "10%", while a

@@ -30,9 +30,9 @@ namespace RestServer.Services.Senders.SerialPortSender
             data = data.Trim();
             var jsonDataGetter = new JsonDataGetter();
             var xmlDataGetter = new XMLDataGetter();
-            // The payload is parsed as XML up front to read the workstation number, so a JSON
-            // payload throws here before any port is opened.
-            var xDocument = XElement.Parse(data);
+            // Only an XML payload is parsed up front, to read the workstation number; a JSON payload
+            // has none and goes to the ports whose WorkstationNumber is empty.
+            var xDocument = FileTypeStringExtensions.IsJson(data) ? null : XElement.Parse(data);
 
             var dataWorkstationNumber =
                 ActionStrategy.GetValue(xDocument, ActionStrategy.WorkstationObjectNumberPath);
