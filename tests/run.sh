@@ -17,7 +17,7 @@ export TEST_WORK=$work MONO_IOMAP=all MONO_EVENTLOG_TYPE=local:$work/eventlog \
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 status=0
 mono "$packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" "$root/tests/bin/Debug/net48/Tests.dll" \
-  -noshadow -parallel none -noappdomain 2>&1 | tee "$work/xunit.txt" || status=$?
+  -noshadow -parallel none 2>&1 | tee "$work/xunit.txt" || status=$?
 summary=$(grep -Eo 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' "$work/xunit.txt" | tail -1)
 read -r total errors failed skipped <<<"$(echo "$summary" | grep -Eo '[0-9]+' | tr '\n' ' ')"
 echo "${summary:+$((total - errors - failed - skipped)) passed, $((failed + errors)) failed, $skipped skipped}"
