@@ -57,6 +57,7 @@ namespace Tests
         public void MoreThanTwoHundredWaitingMessagesSendTheOldestToTheDatabase()
         {
             var queues = Queues.GetInstance();
+            TestEnvironment.DrainQueues();
             var calls = Calls(() =>
             {
                 for (int i = 0; i <= 200; i++)
@@ -67,7 +68,7 @@ namespace Tests
 
             Assert.Equal(new[] { "waiting 0" }, calls.Select(c => (string)c["parameters"]["@Data"]));
             Assert.Equal(200, queues.GetCount(QueueType.Rest));
-            while (queues.Dequeue(QueueType.Rest) != null) { }
+            TestEnvironment.DrainQueues();
         }
     }
 }

@@ -25,14 +25,6 @@ namespace Tests
             TestEnvironment.StartServer();
         }
 
-        private static void Drain()
-        {
-            foreach (var type in AllQueues)
-            {
-                while (Queues.GetInstance().Dequeue(type) != null) { }
-            }
-        }
-
         private HttpResponseMessage Post(string data) =>
             _client.PostAsync("api/data/savedata", new StringContent("=" + data, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
 
@@ -61,7 +53,7 @@ namespace Tests
         [Fact]
         public void PostedDataIsQueuedOnceForEachEnabledOutput()
         {
-            Drain();
+            TestEnvironment.DrainQueues();
             string xml = TestEnvironment.Event("BeginCheck.xml");
 
             Assert.Equal(HttpStatusCode.OK, Post(xml).StatusCode);
@@ -79,7 +71,7 @@ namespace Tests
         [Fact]
         public void EmptyPostIsRefusedAndQueuesNothing()
         {
-            Drain();
+            TestEnvironment.DrainQueues();
 
             Assert.Equal(HttpStatusCode.BadRequest, Post("").StatusCode);
             Assert.All(AllQueues, type => Assert.Equal(0, Queues.GetInstance().GetCount(type)));

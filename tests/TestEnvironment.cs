@@ -50,6 +50,14 @@ namespace Tests
             _ = StartedServer.Value;
         }
 
+        public static void DrainQueues()
+        {
+            foreach (RestServer.Model.Enums.QueueType type in Enum.GetValues(typeof(RestServer.Model.Enums.QueueType)))
+            {
+                while (RestServer.Services.Process.Queues.GetInstance().Dequeue(type) != null) { }
+            }
+        }
+
         public static string Event(string name) => File.ReadAllText(Path.Combine(Data, name));
 
         public static long Length(string file) => File.Exists(file) ? new FileInfo(file).Length : 0;
