@@ -24,7 +24,7 @@ namespace Swashbuckle.Application
         {
             var docs = new SwaggerDocsConfig();
             configure(docs);
-            config.Routes.MapHttpRoute("swagger_docs", "swagger/docs/{apiVersion}", null, null, new SwaggerDocsHandler(config, docs));
+            config.Routes.MapHttpRoute("swagger_docs", "swagger/docs/{apiVersion}", null, null, new SwaggerHandler(config, docs, false));
             return new SwaggerEnabledConfiguration(config, docs);
         }
     }
@@ -134,17 +134,17 @@ namespace Swashbuckle.Application
         public void EnableSwaggerUi(Action<SwaggerUiConfig> configure)
         {
             configure(new SwaggerUiConfig());
-            _config.Routes.MapHttpRoute("swagger_ui", "swagger", null, null, new SwaggerUiHandler(_config, _docs));
+            _config.Routes.MapHttpRoute("swagger_ui", "swagger", null, null, new SwaggerHandler(_config, _docs, true));
         }
     }
 
     public class SwaggerUiConfig
     {
-        internal bool ValidatorEnabled { get; private set; } = true;
-
+        /// <summary>
+        /// The page has no external schema validator, so there is nothing to turn off.
+        /// </summary>
         public void DisableValidator()
         {
-            ValidatorEnabled = false;
         }
     }
 
@@ -170,43 +170,39 @@ namespace Swashbuckle.Application
         }
     }
 
-    internal class SwaggerDocsHandler : HttpMessageHandler
+    /// <summary>
+    /// Serves the description as JSON (swagger/docs/{apiVersion}) or as a page listing the
+    /// operations (swagger).
+    /// </summary>
+    internal class SwaggerHandler : HttpMessageHandler
     {
         private readonly HttpConfiguration _config;
         private readonly SwaggerDocsConfig _docs;
+        private readonly bool _page;
 
-        public SwaggerDocsHandler(HttpConfiguration config, SwaggerDocsConfig docs)
+        public SwaggerHandler(HttpConfiguration config, SwaggerDocsConfig docs, bool page)
         {
             _config = config;
             _docs = docs;
+            _page = page;
         }
 
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
-            var response = request.CreateResponse(HttpStatusCode.OK);
-            if ((string)request.GetRouteData().Values["apiVersion"] != _docs.Version)
+            if (!_page && (string)request.GetRouteData().Values["apiVersion"] != _docs.Version)
             {
                 return Task.FromResult(request.CreateResponse(HttpStatusCode.NotFound));
             }
-            response.Content = new StringContent(_docs.Describe(_config, request.RequestUri).ToString(), Encoding.UTF8, "application/json");
+            var description = _docs.Describe(_config, request.RequestUri);
+            var response = request.CreateResponse(HttpStatusCode.OK);
+            response.Content = _page
+                ? new StringContent(Page(description), Encoding.UTF8, "text/html")
+                : new StringContent(description.ToString(), Encoding.UTF8, "application/json");
             return Task.FromResult(response);
         }
-    }
 
-    internal class SwaggerUiHandler : HttpMessageHandler
-    {
-        private readonly HttpConfiguration _config;
-        private readonly SwaggerDocsConfig _docs;
-
-        public SwaggerUiHandler(HttpConfiguration config, SwaggerDocsConfig docs)
+        private string Page(JObject description)
         {
-            _config = config;
-            _docs = docs;
-        }
-
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-        {
-            var description = _docs.Describe(_config, request.RequestUri);
             var page = new StringBuilder();
             page.Append($"<!DOCTYPE html><html><head><title>{WebUtility.HtmlEncode(_docs.Title)}</title></head><body>");
             page.Append($"<h1>{WebUtility.HtmlEncode(_docs.Title)} {WebUtility.HtmlEncode(_docs.Version)}</h1><ul>");
@@ -218,9 +214,7 @@ namespace Swashbuckle.Application
                 }
             }
             page.Append($"</ul><p><a href=\"swagger/docs/{_docs.Version}\">swagger/docs/{_docs.Version}</a></p></body></html>");
-            var response = request.CreateResponse(HttpStatusCode.OK);
-            response.Content = new StringContent(page.ToString(), Encoding.UTF8, "text/html");
-            return Task.FromResult(response);
+            return page.ToString();
         }
     }
 }
