@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Runtime.Serialization;
 
 namespace SoltaVik
 {
@@ -8,7 +7,6 @@ namespace SoltaVik
     /// Typed DataSet behind Stage2Settings.xml: one Settings table whose columns are the settings
     /// that S2Settings reads and writes.
     /// </summary>
-    [Serializable]
     public class Stage2Settings : DataSet
     {
         private static readonly string[] BoolColumns =
@@ -37,10 +35,6 @@ namespace SoltaVik
             foreach (var name in IntColumns) Settings.Columns.Add(name, typeof(int));
             foreach (var name in StringColumns) Settings.Columns.Add(name, typeof(string));
             Tables.Add(Settings);
-        }
-
-        protected Stage2Settings(SerializationInfo info, StreamingContext context) : base(info, context)
-        {
         }
 
         public SettingsDataTable Settings { get; private set; }
