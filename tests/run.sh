@@ -9,6 +9,7 @@ pids=()
 trap 'kill "${pids[@]}" 2>/dev/null || true' EXIT
 python3 "$root/stubs/bucket_server.py" 9400 "$work/bucket" & pids+=($!)
 python3 "$root/stubs/tds_server.py" 9433 "$work/sql-calls.jsonl" & pids+=($!)
+rm -f /dev/ttyS77
 "$root/stubs/serial/device.sh" /dev/ttyS77 "$work/serial.txt" & pids+=($!)
 for _ in $(seq 100); do [ -e /dev/ttyS77 ] && [ -f "$root/stubs/serial/libmodemlines.so" ] && break; sleep 0.1; done
 sleep 1

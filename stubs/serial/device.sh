@@ -9,6 +9,7 @@ here=$(cd "$(dirname "$0")" && pwd)
 device=${1:-/dev/ttyS77}
 output=${2:-$PWD/serial-received.txt}
 [ -f "$here/libmodemlines.so" ] || gcc -shared -fPIC -o "$here/libmodemlines.so" "$here/modem_lines.c" -ldl
+rm -f "$device"
 socat -u PTY,raw,echo=0,link="$device" OPEN:"$output",creat,append &
 socat_pid=$!
 trap 'kill $socat_pid $holder_pid 2>/dev/null' EXIT INT TERM
