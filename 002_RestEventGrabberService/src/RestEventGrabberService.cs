@@ -22,8 +22,8 @@ namespace RestEventGrabber.Service
         }
 
         /// <summary>
-        /// Errors while loading config or building the server are logged and swallowed, so the
-        /// service still reports as started.
+        /// Errors while loading config or building the server are logged and rethrown, so the
+        /// service does not report as started.
         /// </summary>
         protected override void OnStart(string[] args)
         {
@@ -35,7 +35,7 @@ namespace RestEventGrabber.Service
                 Server serv = new Server(_config);
 
                 //Start the work
-                var cancel = new CancellationTokenSource();
+                var cancel = _cancellationTokenSource;
                 // Starts the server on a pool thread so OnStart returns promptly to the Service
                 // Control Manager instead of blocking on it.
                 var post = System.Threading.Tasks.Task.Factory.StartNew(() => serv.Start(cancel), cancel.Token);
@@ -43,12 +43,14 @@ namespace RestEventGrabber.Service
             catch (Exception ex)
             {
                 Logger.Error(ex);
+                throw;
             }
         }
 
         protected override void OnStop()
         {
             Logger.Info("Service OnStop");
+            _cancellationTokenSource.Cancel();
             // Both service and console modes shut down through this call.
             CloseListeners.Stop();
         }
