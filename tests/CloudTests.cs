@@ -1,11 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
+using RestServer.Model.Enums;
+using RestServer.Models.Entities.Server;
 using RestServer.Models.Enums;
 using RestServer.Senders.ZalnoTo;
 using RestServer.Senders.ZalnoTo.Models.TransactionsRequests;
+using RestServer.Services.Process;
+using RestServer.Services.Run;
 using RestServer.Services.Senders;
 using RestServer.Services.Senders.Abstract;
 using Xunit;
@@ -30,6 +36,13 @@ namespace Tests
             return TestEnvironment.BucketObjects().Where(f => !before.Contains(f)).Select(f => File.ReadAllText(f).Split(',')).ToList();
         }
 
+        /// <summary>
+        /// Systime is the local time of the upload on a 24-hour clock.
+        /// </summary>
+        private static void AssertSystimeIsNow(List<string[]> lines) =>
+            Assert.All(lines, l => Assert.InRange(DateTime.ParseExact(l[3], "yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture),
+                DateTime.Now.AddMinutes(-1), DateTime.Now));
+
         [Fact]
         public void XmlEventsAreUploadedAsOneActionLineEach()
         {
@@ -49,6 +62,7 @@ namespace Tests
             });
             Assert.Equal(new[] { "2", "Cheese Burger", "2", "11.00" }, new[] { lines[1][5], lines[1][15], lines[1][18], lines[1][19] });
             Assert.Equal(new[] { "6", "Cash", "11.88" }, new[] { lines[2][5], lines[2][15], lines[2][19] });
+            AssertSystimeIsNow(lines);
         }
 
         [Fact]
@@ -65,6 +79,7 @@ namespace Tests
             Assert.Equal(new[] { "c-101", "101", "14", "7", "Ann Lee", "4", "10.00", "0.50" },
                 new[] { changeDue[0], changeDue[2], changeDue[5], changeDue[10], changeDue[11], changeDue[14], changeDue[19], changeDue[20] });
             Assert.Equal(new[] { "Cola", "1", "2026-12-14 10:05:00" }, new[] { lines[11][15], lines[11][18], lines[11][4] });
+            AssertSystimeIsNow(lines);
         }
 
         [Fact]
@@ -81,6 +96,40 @@ namespace Tests
 
             Assert.Empty(lines);
             Assert.Equal(2, TestEnvironment.Log.Logs.Count(l => l.StartsWith("Error") && l.Contains("XmlException")));
+        }
+
+        [Fact]
+        public void FailedUploadIsLoggedAsAnErrorNotAsSent()
+        {
+            string endpoint = Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL_S3");
+            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:9434");
+            TestEnvironment.Log.Logs.Clear();
+            try
+            {
+                SendingOptionSetter.RunZalnoTo(TestEnvironment.Event("BeginCheck.xml"), false);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", endpoint);
+            }
+
+            Assert.Contains(TestEnvironment.Log.Logs, l => l.StartsWith("Error"));
+            Assert.DoesNotContain(TestEnvironment.Log.Logs, l => l.Contains("has been sent to cloud"));
+        }
+
+        [Fact]
+        public void CloudWorkerGoesOnAfterAMessageThatFails()
+        {
+            var queues = Queues.GetInstance();
+            TestEnvironment.DrainQueues();
+            var lines = Uploaded(() =>
+            {
+                queues.Enqueue(new IXVEVO360DataModel { Data = "{\"Unknown\":{}}" }, QueueType.Cloud);
+                queues.Enqueue(new IXVEVO360DataModel { Data = TestEnvironment.Event("BeginCheck.xml") }, QueueType.Cloud);
+                new CloudProcess(queues).Start(new CancellationToken(true));
+            });
+
+            Assert.Equal(new[] { "ADD_CHECK" }, lines.Select(l => l[6]));
         }
 
         [Fact]

@@ -53,7 +53,7 @@ namespace Tests
         public void MessageReachesTheMatchingEnabledServersOnly()
         {
             TestEnvironment.DrainQueues();
-            string xml = TestEnvironment.Event("BeginCheck.xml");
+            string xml = TestEnvironment.Event("BeginCheck.xml").Replace("</posEvent>", "<note>Fish &amp; Chips + 10%</note></posEvent>");
 
             var log = Send(xml, 3,
                 Output("Down", 9434), Output("Other", TestEnvironment.ServerPort, pattern: "NoSale"),

@@ -1,5 +1,10 @@
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
+using RestServer.Model.Enums;
+using RestServer.Models.Entities.Server;
+using RestServer.Services.Process;
+using RestServer.Services.Run;
 using RestServer.Services.Senders.Abstract;
 using RestServer.Services.Senders.SerialPortSender;
 using Xunit;
@@ -41,6 +46,21 @@ namespace Tests
                 "1234 $5.50 2 Cheese Burger", "11.00",
                 "Final Tender", "Sub-total $11.00 1234", "Tax $0.88 1234", "Total $11.88 1234"
             }, lines);
+        }
+
+        [Fact]
+        public void SerialWorkerGoesOnAfterAMessageThatFails()
+        {
+            var queues = Queues.GetInstance();
+            TestEnvironment.DrainQueues();
+            var lines = Received(() =>
+            {
+                queues.Enqueue(new IXVEVO360DataModel { Data = "<posEvent><eventHeader>" }, QueueType.SerialPort);
+                queues.Enqueue(new IXVEVO360DataModel { Data = TestEnvironment.Event("BeginCheck.xml") }, QueueType.SerialPort);
+                new SerialPortProcess(queues, _sender).Start(new CancellationToken(true));
+            }, 2);
+
+            Assert.Equal(new[] { "Begin Check 1234 1234", "2" }, lines);
         }
 
         [Fact]

@@ -2,11 +2,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using RestServer.Model.Enums;
 using RestServer.Models.Entities.Server;
 using RestServer.Models.Enums;
 using RestServer.Services.Process;
+using RestServer.Services.Run;
 using RestServer.Services.Senders;
 using Xunit;
 
@@ -65,6 +67,26 @@ namespace Tests
                 Assert.Equal($"http://127.0.0.1:{TestEnvironment.ServerPort}", queued.Source);
                 Assert.Equal(TestEnvironment.ServerPort, queued.ActuallyPort);
                 Assert.Null(Queues.GetInstance().Dequeue(type));
+            }
+        }
+
+        [Fact]
+        public void TwoWorkingPortsStartTheOutputWorkersOnce()
+        {
+            var ports = new List<Ports> { new Ports { Port = 9209, Enabled = true }, new Ports { Port = 9210, Enabled = true } };
+            var outputs = new Outputs { RestOutputList = new ListOfRestOutput { Enabled = true, RestOutputs = new List<RestOutput>() } };
+            TestEnvironment.Log.Logs.Clear();
+            try
+            {
+                new Server(new ConfigModel { Input = new Input { Host = "127.0.0.1", PortList = ports, ReconnectOption = false }, Outputs = outputs }).Start(new CancellationTokenSource());
+
+                Assert.Equal(2, TestEnvironment.Log.Logs.Count(l => l.StartsWith("Info Conected")));
+                Assert.Equal(1, TestEnvironment.Log.Logs.Count(l => l == "Trace Rest Thread Start"));
+            }
+            finally
+            {
+                // Ends the worker; no other test runs one in this process.
+                CloseListeners.Stop();
             }
         }
 

@@ -29,7 +29,7 @@ namespace RestServer.Senders.ActionStrategies
                 Id = Guid.NewGuid().ToString(),
                 Dvrguid = dvrguid ?? "",
                 Transid = GetValue(xElement, CheckNumberPath),
-                Systime = DateTime.Now.ToString("yyyy-MM-dd h:mm:ss.fff"),
+                Systime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"),
                 Postime = $"{ GetValue(xElement, LocalDatePath) } { GetValue(xElement, LocalTimePath) }",
                 Linetypeid = "1",
                 Posaction = "ADD_CHECK",

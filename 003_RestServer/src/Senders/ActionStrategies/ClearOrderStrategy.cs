@@ -25,7 +25,7 @@ namespace RestServer.Senders.ActionStrategies
                 Config?.Outputs?.DefaultCameraNumber;
 
             // A fresh GUID makes each record unique even when the same event arrives twice.
-            // Systime uses the 12-hour "h" with no AM/PM, so 14:05 and 2:05 both print as 2:05.
+            // Systime is the local time on a 24-hour clock.
             // Missing header or employee fields give null Termid or Empid and a lone space in
             // Postime or Empname.
             return new DataToSendModel
@@ -33,7 +33,7 @@ namespace RestServer.Senders.ActionStrategies
                 Id = Guid.NewGuid().ToString(),
                 Dvrguid = dvrguid ?? "",
                 Transid = transactionId,
-                Systime = DateTime.Now.ToString("yyyy-MM-dd h:mm:ss.fff"),
+                Systime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"),
                 Postime = $"{ GetValue(xElement, LocalDatePath) } { GetValue(xElement, LocalTimePath) }",
                 Linetypeid = "76",
                 Posaction = "CLR_ORD",

@@ -32,7 +32,7 @@ namespace RestServer.Senders.ActionStrategies
                 Id = Guid.NewGuid().ToString(),
                 Dvrguid = dvrguid ?? "",
                 Transid = GetValue(xElement, CheckNumberPath.ToList()),
-                Systime = DateTime.Now.ToString("yyyy-MM-dd h:mm:ss.fff"),
+                Systime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"),
                 Postime = GetValue(xElement, LocalDatePath.ToList())  + " " + GetValue(xElement, LocalTimePath.ToList()),
                 Linetypeid = "40",
                 Posaction = "REOPEN_CHECK",

@@ -59,8 +59,8 @@ namespace RestServer.Senders.ZalnoTo
 
             try
             {
-                // Lines are uploaded one by one in queue order; each upload catches its own
-                // errors, so one failure does not stop the rest.
+                // Lines are uploaded one by one in queue order; a failed upload is logged below and
+                // ends the sending.
                 foreach (string lineToSend in linesToSendQueue)
                 {
                     _zalnoTo.SendDataToSolvoTro(lineToSend);

@@ -38,11 +38,10 @@ namespace RestServer.Senders.ZalnoTo
                 _client.PutObject(objectToSend);
                 Logger.Trace($"Message sent to cloud: {objectToSend.ContentBody.ToString()}");
             }
-            catch (Exception exception)
+            catch (Exception)
             {
-                // Upload errors go only to the console and are not rethrown; callers cannot tell a
-                // line failed.
-                Console.WriteLine("Sending error:\n" + exception.ToString());
+                // Upload errors are rethrown, so the caller logs the failure instead of a success.
+                throw;
             }
         }
     }

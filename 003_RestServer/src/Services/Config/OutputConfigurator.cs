@@ -29,7 +29,8 @@ namespace RestServer.Services.Config
             // Nullable bool & gives null if any part is null, and ?? true then logs, so a missing
             // section also logs.
             if ((_config?.Outputs?.DBOutput?.Enabled.Equals(false) & _config?.Outputs?.CloudOutput?.Enabled.Equals(false)
-                & _config?.Outputs?.DBOutput?.Enabled.Equals(false)) ?? true)
+                & _config?.Outputs?.SerialPortOutputList?.Enabled.Equals(false)
+                & _config?.Outputs?.RestOutputList?.Enabled.Equals(false)) ?? true)
                 Logging.Logger.Trace("Message has been received but no outputs are defined");
 
             return outputList;

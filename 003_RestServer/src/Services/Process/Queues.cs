@@ -18,6 +18,7 @@ namespace RestServer.Services.Process
         private static readonly object padlock = new object();
         private readonly ConfigModel _config;
         private readonly DataProcess _process;
+        private readonly object qMemaberSent = new object();
 
         //Queue Dictionary
         private readonly Dictionary<QueueType, SubDictionaryModel> _queueDictionary;
@@ -67,7 +68,6 @@ namespace RestServer.Services.Process
             // When a queue holds more than 200 items, the oldest are written to the database until
             // 200 remain; e.g. 203 items sends 3.
             const int qMaxSize = 200;      
-            var qMemaberSent = new object();
 
             // A null model adds nothing but still runs the overflow drain below.
             if (model != null)

@@ -46,7 +46,15 @@ namespace RestServer.Services.Run
                                     // dequeued and dropped.
                                     if (checker.CheckPattern(dataModel, RestServer.Models.Enums.OutputType.Database))
                                     {
-                                        _process.ProcessData(dataModel);
+                                        try
+                                        {
+                                            _process.ProcessData(dataModel);
+                                        }
+                                        catch (Exception e)
+                                        {
+                                            // A failed item is logged and the drain goes on with the next one.
+                                            Logger.Error(e);
+                                        }
                                     }
                                 }
                             } while (dataModel != null);

@@ -47,7 +47,15 @@ namespace RestServer.Services.Run
                                     {
                                         // The trimmed payload is sent along with a flag saying
                                         // whether it is JSON.
-                                        SendingOptionSetter.RunZalnoTo(dataModel.Data.Trim(), RestServer.Services.Senders.FileTypeStringExtensions.IsJson(dataModel.Data.Trim()));
+                                        try
+                                        {
+                                            SendingOptionSetter.RunZalnoTo(dataModel.Data.Trim(), RestServer.Services.Senders.FileTypeStringExtensions.IsJson(dataModel.Data.Trim()));
+                                        }
+                                        catch (Exception e)
+                                        {
+                                            // A failed item is logged and the drain goes on with the next one.
+                                            Logger.Error(e);
+                                        }
                                     }
                                 }
                             } while (dataModel != null);

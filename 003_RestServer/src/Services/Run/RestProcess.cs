@@ -58,9 +58,9 @@ namespace RestServer.Services.Run
                     _queueModel.Wait(QueueType.Rest);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                throw;
+                Logger.Error(e);
             }
         }
     }

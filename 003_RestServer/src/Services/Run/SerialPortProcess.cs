@@ -49,7 +49,15 @@ namespace RestServer.Services.Run
                                     {
                                         // Unlike the cloud path, the data is passed without
                                         // trimming.
-                                        _sender.Run(dataModel.Data); 
+                                        try
+                                        {
+                                            _sender.Run(dataModel.Data);
+                                        }
+                                        catch (Exception e)
+                                        {
+                                            // A failed item is logged and the drain goes on with the next one.
+                                            Logger.Error(e);
+                                        }
                                     }
                                 }
                             } while (dataModel != null);

@@ -81,10 +81,12 @@ namespace RestServer.Services.Run
                     WebApp.Start<Startup>($"http://{_config.Input.Host}:{port.Port}/");
                     Logger.Info($"Conected: http://{_config.Input.Host}:{port.Port}");
                     Logger.Info($"Swagger UI available at http://{_config.Input.Host}:{port.Port}");
+                    // Only the first port that starts successfully starts the run process.
+                    if (!_isPortsConnected)
+                    {
+                        _runProcess.Start();
+                    }
                     _isPortsConnected = true;
-                    // Runs after every port that starts successfully, so two working ports start
-                    // the run process twice.
-                    _runProcess.Start();
                 }
                 catch (Exception e)
                 {

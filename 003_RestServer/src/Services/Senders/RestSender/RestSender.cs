@@ -3,6 +3,7 @@ using RestServer.Services.Config;
 using RestServer.Services.Logging;
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 
 namespace RestServer.Services.Senders.RestSender
@@ -38,9 +39,10 @@ namespace RestServer.Services.Senders.RestSender
                 // entry.
                 if (_patternChecker.CheckRestPattern(ez360Model, output))
                 {
+                    HttpClient client = null;
                     try
                     {
-                        HttpClient client = new HttpClient()
+                        client = new HttpClient()
                         {
                             BaseAddress = new Uri($"http://{output?.IP}:{output?.Port}")
                         };
@@ -68,14 +70,14 @@ namespace RestServer.Services.Senders.RestSender
 
                             Logger.Info($"Message succesfully sent to {client.BaseAddress}");
                         }
-
-                        // Dispose is skipped when SendAsync throws, since it is not in a finally
-                        // block.
-                        client.Dispose();
                     }
                     catch (Exception e)
                     {
                         Logger.Error(e.ToString());
+                    }
+                    finally
+                    {
+                        client?.Dispose();
                     }
                 }
                 else
@@ -89,9 +91,9 @@ namespace RestServer.Services.Senders.RestSender
         {
             // A request message can be sent only once, so a new one is built for each output.
             var request = new HttpRequestMessage(HttpMethod.Post, "api/data/savedata");
-            // The leading "=" sends the data as a form body with an empty key, the shape Web API
-            // binds to a simple [FromBody] string.
-            request.Content = new StringContent("=" + ez360Model.Data);
+            // The leading "=" sends the URL-encoded data as a form body with an empty key, the shape
+            // Web API binds to a simple [FromBody] string.
+            request.Content = new StringContent("=" + WebUtility.UrlEncode(ez360Model.Data));
             request.Content.Headers.ContentType.MediaType = "application/x-www-form-urlencoded";
             return request;
         }

@@ -61,7 +61,7 @@ namespace ZalnoTo.Creators.JSON
                     Dvrguid = solletixAction.SOLLETIXActionProperties.Dvrguid == true ? Guid.NewGuid().ToString() : "",
                     Transid = solletixAction.SOLLETIXActionProperties.Transid == true ? checkDetailsList[action.Item2].CheckNo : "",
                     Systime = solletixAction.SOLLETIXActionProperties.Systime == true
-                        ? DateTime.Now.ToString("yyyy-MM-dd h:mm:ss.fff")
+                        ? DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff")
                         : "",
                     Postime = solletixAction.SOLLETIXActionProperties.Postime == true
                         ? checkDetailsList[action.Item2].ItemDetails.ToList()[0].PostedTime
