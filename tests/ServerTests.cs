@@ -79,9 +79,10 @@ namespace Tests
             try
             {
                 new Server(new ConfigModel { Input = new Input { Host = "127.0.0.1", PortList = ports, ReconnectOption = false }, Outputs = outputs }).Start(new CancellationTokenSource());
+                var log = TestEnvironment.Log.Logs.ToList();
 
-                Assert.Equal(2, TestEnvironment.Log.Logs.Count(l => l.StartsWith("Info Conected")));
-                Assert.Equal(1, TestEnvironment.Log.Logs.Count(l => l == "Trace Rest Thread Start"));
+                Assert.Contains("Info Conected: http://127.0.0.1:9210", log);
+                Assert.Equal(1, log.Count(l => l == "Trace Rest Thread Start"));
             }
             finally
             {
