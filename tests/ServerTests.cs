@@ -65,7 +65,7 @@ namespace Tests
                 var queued = Queues.GetInstance().Dequeue(type);
                 Assert.Equal(xml, queued.Data);
                 Assert.Equal($"http://127.0.0.1:{TestEnvironment.ServerPort}", queued.Source);
-                Assert.Equal(TestEnvironment.ServerPort, queued.ActuallyPort);
+                Assert.Equal(TestEnvironment.ServerPort, queued.ActualPort);
                 Assert.Null(Queues.GetInstance().Dequeue(type));
             }
         }

@@ -24,7 +24,7 @@ namespace RestServer.Controllers
             var model = new IXVEVO360DataModel
             {
                 Data = data,
-                ActuallyPort = Request.RequestUri.Port,
+                ActualPort = Request.RequestUri.Port,
                 Source = Request.RequestUri.GetLeftPart(UriPartial.Authority)
             };
             var queues = Queues.GetInstance();

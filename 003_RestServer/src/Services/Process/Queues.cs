@@ -18,7 +18,7 @@ namespace RestServer.Services.Process
         private static readonly object padlock = new object();
         private readonly ConfigModel _config;
         private readonly DataProcess _process;
-        private readonly object qMemaberSent = new object();
+        private readonly object _overflowLock = new object();
 
         //Queue Dictionary
         private readonly Dictionary<QueueType, SubDictionaryModel> _queueDictionary;
@@ -78,7 +78,7 @@ namespace RestServer.Services.Process
                 queue?.AutoResetEvent?.Set();
             }
 
-            lock (qMemaberSent)
+            lock (_overflowLock)
             {
                 // A null count never exceeds the limit, so an unknown type drains nothing.
                 while (GetCount(type) > qMaxSize)

@@ -20,11 +20,11 @@ namespace RestServer.Services.Run
         #region Variables and objects
 
         private readonly ConfigModel _config;
-        private readonly OutputConfigurator _ouputConfigurator = new OutputConfigurator();
+        private readonly OutputConfigurator _outputConfigurator = new OutputConfigurator();
         private readonly List<QueueType> _outputList = new List<QueueType>();
         private readonly AutoResetEvent _apiReset = new AutoResetEvent(false);
         private readonly AutoResetEvent _serialPortReset = new AutoResetEvent(false);
-        private readonly AutoResetEvent _cloudPortReset = new AutoResetEvent(false);
+        private readonly AutoResetEvent _cloudReset = new AutoResetEvent(false);
         private readonly AutoResetEvent _restReset = new AutoResetEvent(false);
 
         #endregion
@@ -55,7 +55,7 @@ namespace RestServer.Services.Run
             #endregion
             // Fixed at construction; later config changes do not alter which threads Start
             // creates.
-            _outputList = _ouputConfigurator.GetOutputs(config);
+            _outputList = _outputConfigurator.GetOutputs(config);
         }
 
         /// <summary>
@@ -100,7 +100,7 @@ namespace RestServer.Services.Run
 
                 cloudThread.Start();
                 Logger.Trace("Cloud Thread Start");
-                _cloudPortReset.Set();
+                _cloudReset.Set();
             }
 
             if (_outputList.Contains(QueueType.Rest))
@@ -139,7 +139,7 @@ namespace RestServer.Services.Run
 
         private void StartSendingCloud()
         {
-            _cloudPortReset.WaitOne();
+            _cloudReset.WaitOne();
             _cloudProcess.Start(CloseListeners.CancellationTokenSource.Token);
         }
 

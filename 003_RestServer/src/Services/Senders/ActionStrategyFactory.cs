@@ -16,7 +16,7 @@ namespace RestServer.Services.Senders
                 case "Add_Item": return new AddItemStrategy();
                 case "Apply_Payment": return new ApplyPaymentStrategy();
                 case "Change_Due": return new ChangeDueStrategy();
-                case "Subtotal": return new SubTtotalStrategy();
+                case "Subtotal": return new SubtotalStrategy();
                 case "Close_Check": return new CloseCheckStrategy();
                 case "Log_In": return new LogInStrategy();
                 case "Log_Out": return new LogOutStrategy();

@@ -8,7 +8,7 @@ namespace RestServer.Models.Entities.Server
         /// <summary>
         /// Nullable, so it can be left unset.
         /// </summary>
-        public int? ActuallyPort { get; set; }
+        public int? ActualPort { get; set; }
         public string Data { get; set; }
         public string Source { get; set; }
         public string Type { get; set; }

@@ -296,9 +296,9 @@ namespace RestServer.Services.Senders.Abstract
             value = value?.Replace("$", "");
             // When parsing fails or the value is zero, the text is kept as it came, so "0" prints
             // as "$0" rather than "$0.00".
-            decimal.TryParse(value, out var test_dec);
-            if (test_dec != 0.0m)
-                value = test_dec.ToString("0.00");
+            decimal.TryParse(value, out var number);
+            if (number != 0.0m)
+                value = number.ToString("0.00");
             // The null check leaves a missing value null, and AddLine then prints nothing.
             value = value?.Insert(0, "$");
 
@@ -311,9 +311,9 @@ namespace RestServer.Services.Senders.Abstract
             var value = FixNegativeValue(rawValue);
 
             value = value?.Replace("$", "");
-            decimal.TryParse(value, out var test_dec);
-            if (test_dec != 0.0m)
-                value = test_dec.ToString("0.00");
+            decimal.TryParse(value, out var number);
+            if (number != 0.0m)
+                value = number.ToString("0.00");
 
             value = value?.Insert(0, "$");
 
@@ -341,12 +341,12 @@ namespace RestServer.Services.Senders.Abstract
 
             if (!string.IsNullOrEmpty(value))
             {
-                decimal.TryParse(value, out var test_dec);
+                decimal.TryParse(value, out var number);
 
-                if (test_dec != 0.0m)
+                if (number != 0.0m)
                 {
-                    test_dec *= 100;
-                    _stringBuilder.Append(test_dec.ToString("0.00"));
+                    number *= 100;
+                    _stringBuilder.Append(number.ToString("0.00"));
                     _stringBuilder.Append("%");
                     AppendWhitespace();
                 }

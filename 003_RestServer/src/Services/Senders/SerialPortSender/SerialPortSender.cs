@@ -111,9 +111,9 @@ namespace RestServer.Services.Senders.SerialPortSender
                     {
                         // An '@' inside a produced line marks a further line break for the
                         // overlay.
-                        foreach (var recipeLineEach in each.Split('@').ToList())
+                        foreach (var receiptLine in each.Split('@').ToList())
                         {
-                            customDataFromDataGetterToSend.Add(recipeLineEach);
+                            customDataFromDataGetterToSend.Add(receiptLine);
                         }
                     }
 

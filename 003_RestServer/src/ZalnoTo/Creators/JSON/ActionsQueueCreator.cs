@@ -32,7 +32,7 @@ namespace ZalnoTo.Creators.JSON
 
                 if (currentItem.ItemDetails != null)
                 {
-                    MakeActionsWhenTrasaction(currentItem, counter, actionsQueue);
+                    MakeActionsWhenTransaction(currentItem, counter, actionsQueue);
                 }
 
                 if (currentItem.DiscountDetails != null)
@@ -75,7 +75,7 @@ namespace ZalnoTo.Creators.JSON
         /// For each item, one main action at most, then one action per associated item, then a
         /// discount action when the check has a discount.
         /// </summary>
-        private static void MakeActionsWhenTrasaction(CheckDetail currentItem, int counter,
+        private static void MakeActionsWhenTransaction(CheckDetail currentItem, int counter,
            Queue<Tuple<SOLLETIXActions, int>> actionsQueue)
         {
             foreach (ItemDetail item in currentItem.ItemDetails.ToList())
@@ -126,8 +126,8 @@ namespace ZalnoTo.Creators.JSON
         {
             foreach (var discountDetail in currentItem.DiscountDetails.ToList())
             {
-                var addDiscountGlobaItem = Tuple.Create(SOLLETIXActions.Disc_Order, counter);
-                actionsQueue.Enqueue(addDiscountGlobaItem);
+                var addDiscountGlobalItem = Tuple.Create(SOLLETIXActions.Disc_Order, counter);
+                actionsQueue.Enqueue(addDiscountGlobalItem);
             }
         }
 

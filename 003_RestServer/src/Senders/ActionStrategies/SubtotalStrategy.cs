@@ -6,7 +6,7 @@ using System.Xml.Linq;
 namespace RestServer.Senders.ActionStrategies
 {
     // ReSharper disable once ClassNeverInstantiated.Global
-    internal class SubTtotalStrategy: ActionStrategy
+    internal class SubtotalStrategy: ActionStrategy
     {
         /// <summary>
         /// Builds one SUBTOTAL line whose Amount is the check subtotal; the other free fields stay
