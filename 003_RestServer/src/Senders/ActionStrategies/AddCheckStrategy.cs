@@ -18,8 +18,8 @@ namespace RestServer.Senders.ActionStrategies
             // Camera lookup matches TerminalNumber against the workstation number and falls back to the
             // configured default camera, then to an empty string.
             string camera =
-                Config?.Outputs?.CloudOutput?.CamerasAssignments?.ToList()
-                    .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath))?.CameraNumber ??
+                Config?.Outputs?.CloudOutput?.CamerasAssignments
+                    ?.Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath))?.CameraNumber ??
                 Config?.Outputs?.DefaultCameraNumber;
 
             // Postypeid defaults to "18" when configuration leaves it null or empty; every

@@ -21,8 +21,7 @@ namespace RestServer.Senders.ActionStrategies
             // Any null link in the config chain, or no matching assignment, leaves this null, and
             // the default camera is used.
             var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
-                ?.ToList()
-                .Find(x => x?.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath?.ToList()));
+                ?.Find(x => x?.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath));
 
             // If neither an assigned nor a default camera is configured, Camera is sent as an
             // empty string.
@@ -32,25 +31,25 @@ namespace RestServer.Senders.ActionStrategies
             {
                 Id = Guid.NewGuid().ToString(),
                 Dvrguid = dvrguid ?? "",
-                Transid = GetValue(xElement, CheckNumberPath.ToList()),
+                Transid = GetValue(xElement, CheckNumberPath),
                 Systime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"),
-                Postime = GetValue(xElement, LocalDatePath.ToList())  + " " + GetValue(xElement, LocalTimePath.ToList()),
+                Postime = GetValue(xElement, LocalDatePath)  + " " + GetValue(xElement, LocalTimePath),
                 Linetypeid = "2",
                 Posaction = "ADD_ITEM",
                 Postypeid = string.IsNullOrEmpty(postypeid) ? "18" : postypeid,
-                Termid = GetValue(xElement, WorkstationObjectNumberPath.ToList()),
+                Termid = GetValue(xElement, WorkstationObjectNumberPath),
                 Camera = camera ?? "",
-                Empid = GetValue(xElement, EmployeeObjectNumberPath.ToList()),
-                Empname = GetValue(xElement, EmployeeFirstNamePath.ToList()) + ' ' +
-                          GetValue(xElement, EmployeeLastNamePath.ToList()),
+                Empid = GetValue(xElement, EmployeeObjectNumberPath),
+                Empname = GetValue(xElement, EmployeeFirstNamePath) + ' ' +
+                          GetValue(xElement, EmployeeLastNamePath),
                 Mgrid = "",
                 Mgrname = "",
                 Tableid = "",
-                Descrip = GetValue(xElement, MenuItemNamePath.ToList()),
+                Descrip = GetValue(xElement, MenuItemNamePath),
                 Miscdescrip = "",
                 Sku = "",
-                Qty = GetValue(xElement, MenuItemCountPath.ToList()),
-                Amount = GetValue(xElement, MenuItemTotalPath.ToList()),
+                Qty = GetValue(xElement, MenuItemCountPath),
+                Amount = GetValue(xElement, MenuItemTotalPath),
                 Miscamount = ""
             };
         }

@@ -20,8 +20,7 @@ namespace RestServer.Senders.ActionStrategies
 
             // With no assignment list configured, the ?. chain gives null rather than throwing.
             var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
-                ?.ToList()
-                .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath.ToList()));
+                ?.Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath));
 
             // The assigned camera wins over the default. When both are null, the line below sends
             // "".
@@ -31,24 +30,24 @@ namespace RestServer.Senders.ActionStrategies
             {
                 Id = Guid.NewGuid().ToString(),
                 Dvrguid = dvrguid ?? "",
-                Transid = GetValue(xElement, CheckNumberPath.ToList()),
+                Transid = GetValue(xElement, CheckNumberPath),
                 Systime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"),
-                Postime = GetValue(xElement, LocalDatePath.ToList())  + " " + GetValue(xElement, LocalTimePath.ToList()),
+                Postime = GetValue(xElement, LocalDatePath)  + " " + GetValue(xElement, LocalTimePath),
                 Linetypeid = "6",
                 Posaction = "APPLY_PAYMENT",
                 Postypeid = string.IsNullOrEmpty(postypeid) ? "18" : postypeid,
-                Termid = GetValue(xElement, WorkstationObjectNumberPath.ToList()),
+                Termid = GetValue(xElement, WorkstationObjectNumberPath),
                 Camera = camera ?? "",
-                Empid = GetValue(xElement, EmployeeObjectNumberPath.ToList()),
-                Empname = GetValue(xElement, EmployeeFirstNamePath.ToList()) + ' ' + GetValue(xElement, EmployeeLastNamePath.ToList()),
+                Empid = GetValue(xElement, EmployeeObjectNumberPath),
+                Empname = GetValue(xElement, EmployeeFirstNamePath) + ' ' + GetValue(xElement, EmployeeLastNamePath),
                 Mgrid = "",
                 Mgrname = "",
                 Tableid = "",
-                Descrip = GetValue(xElement, TenderMediaNamePath.ToList()),
+                Descrip = GetValue(xElement, TenderMediaNamePath),
                 Miscdescrip = "",
                 Sku = "",
                 Qty = "",
-                Amount = GetValue(xElement, TenderMediaTotalPath.ToList()),
+                Amount = GetValue(xElement, TenderMediaTotalPath),
                 Miscamount = ""
             };
         }

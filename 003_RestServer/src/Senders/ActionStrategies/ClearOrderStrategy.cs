@@ -20,8 +20,8 @@ namespace RestServer.Senders.ActionStrategies
             // number; when nothing matches, the default camera from configuration is used, and an
             // empty string when that is missing too.
             string camera =
-                Config?.Outputs?.CloudOutput?.CamerasAssignments?.ToList()
-                    .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath))?.CameraNumber ??
+                Config?.Outputs?.CloudOutput?.CamerasAssignments
+                    ?.Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath))?.CameraNumber ??
                 Config?.Outputs?.DefaultCameraNumber;
 
             // A fresh GUID makes each record unique even when the same event arrives twice.

@@ -23,8 +23,7 @@ namespace RestServer.Senders.ActionStrategies
             // A null config at any level yields no assignment, so the default camera path is
             // taken.
             var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
-                ?.ToList()
-                .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath.ToList()));
+                ?.Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath));
 
             // The result may still be null. Camera below turns that into "".
             var camera = cameraAssignment?.CameraNumber ?? Config?.Outputs?.DefaultCameraNumber;
@@ -33,16 +32,16 @@ namespace RestServer.Senders.ActionStrategies
             {
                 Id = Guid.NewGuid().ToString(),
                 Dvrguid = dvrguid ?? "",
-                Transid = GetValue(xElement, CheckNumberPath.ToList()),
+                Transid = GetValue(xElement, CheckNumberPath),
                 Systime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"),
-                Postime = GetValue(xElement, LocalDatePath.ToList())  + " " + GetValue(xElement, LocalTimePath.ToList()),
+                Postime = GetValue(xElement, LocalDatePath)  + " " + GetValue(xElement, LocalTimePath),
                 Linetypeid = "18",
                 Posaction = "CLOSE_CHECK",
                 Postypeid = string.IsNullOrEmpty(postypeid) ? "18" : postypeid,
-                Termid = GetValue(xElement, WorkstationObjectNumberPath.ToList()),
+                Termid = GetValue(xElement, WorkstationObjectNumberPath),
                 Camera = camera ?? "",
-                Empid = GetValue(xElement, EmployeeObjectNumberPath.ToList()),
-                Empname = GetValue(xElement, EmployeeFirstNamePath.ToList()) + ' ' + GetValue(xElement, EmployeeLastNamePath.ToList()),
+                Empid = GetValue(xElement, EmployeeObjectNumberPath),
+                Empname = GetValue(xElement, EmployeeFirstNamePath) + ' ' + GetValue(xElement, EmployeeLastNamePath),
                 Mgrid = "",
                 Mgrname = "",
                 Tableid = "",

@@ -25,8 +25,7 @@ namespace RestServer.Senders.ActionStrategies
 
             // No matching assignment means the default camera is used.
             var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
-                ?.ToList()
-                .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath.ToList()));
+                ?.Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath));
 
             // An empty string is sent when no camera is configured at all.
             var camera = cameraAssignment?.CameraNumber ?? Config?.Outputs?.DefaultCameraNumber;
@@ -35,24 +34,24 @@ namespace RestServer.Senders.ActionStrategies
             {
                 Id = Guid.NewGuid().ToString(),
                 Dvrguid = dvrguid ?? "",
-                Transid = GetValue(xElement, CheckNumberPath.ToList()),
+                Transid = GetValue(xElement, CheckNumberPath),
                 Systime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"),
-                Postime = GetValue(xElement, LocalDatePath.ToList())  + " " + GetValue(xElement, LocalTimePath.ToList()),
+                Postime = GetValue(xElement, LocalDatePath)  + " " + GetValue(xElement, LocalTimePath),
                 Linetypeid = "77",
                 Posaction = "DISC_ORD",
                 Postypeid = string.IsNullOrEmpty(postypeid) ? "18" : postypeid,
-                Termid = GetValue(xElement, WorkstationObjectNumberPath.ToList()),
+                Termid = GetValue(xElement, WorkstationObjectNumberPath),
                 Camera = camera ?? "",
-                Empid = GetValue(xElement, EmployeeObjectNumberPath.ToList()),
-                Empname = GetValue(xElement, EmployeeFirstNamePath.ToList()) + ' ' + GetValue(xElement, EmployeeLastNamePath.ToList()),
+                Empid = GetValue(xElement, EmployeeObjectNumberPath),
+                Empname = GetValue(xElement, EmployeeFirstNamePath) + ' ' + GetValue(xElement, EmployeeLastNamePath),
                 Mgrid = "",
                 Mgrname = "",
                 Tableid = "",
-                Descrip = GetValue(xElement, DiscountNamePath.ToList()),
+                Descrip = GetValue(xElement, DiscountNamePath),
                 Miscdescrip = discount + (string.IsNullOrEmpty(discount) ? "" : "%"),
                 Sku = "",
                 Qty = "",
-                Amount = GetValue(xElement, DiscountTotalPath.ToList()),
+                Amount = GetValue(xElement, DiscountTotalPath),
                 Miscamount = ""
             };
         }

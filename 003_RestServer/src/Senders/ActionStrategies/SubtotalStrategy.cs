@@ -21,8 +21,7 @@ namespace RestServer.Senders.ActionStrategies
 
             // Only the first matching assignment is used. With none, the default camera applies.
             var cameraAssignment = Config?.Outputs?.CloudOutput?.CamerasAssignments
-                ?.ToList()
-                .Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath.ToList()));
+                ?.Find(x => x.TerminalNumber == GetValue(xElement, WorkstationObjectNumberPath));
 
             // The value may be null here, and the model sends "" in that case.
             var camera = cameraAssignment?.CameraNumber ?? Config?.Outputs?.DefaultCameraNumber;
@@ -31,16 +30,16 @@ namespace RestServer.Senders.ActionStrategies
             {
                 Id = Guid.NewGuid().ToString(),
                 Dvrguid = dvrguid ?? "",
-                Transid = GetValue(xElement, CheckNumberPath.ToList()),
+                Transid = GetValue(xElement, CheckNumberPath),
                 Systime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"),
-                Postime = GetValue(xElement, LocalDatePath.ToList())  + " " + GetValue(xElement, LocalTimePath.ToList()),
+                Postime = GetValue(xElement, LocalDatePath)  + " " + GetValue(xElement, LocalTimePath),
                 Linetypeid = "41",
                 Posaction = "SUBTOTAL",
                 Postypeid = string.IsNullOrEmpty(postypeid) ? "18" : postypeid,
-                Termid = GetValue(xElement, WorkstationObjectNumberPath.ToList()),
+                Termid = GetValue(xElement, WorkstationObjectNumberPath),
                 Camera = camera ?? "",
-                Empid = GetValue(xElement, EmployeeObjectNumberPath.ToList()),
-                Empname = GetValue(xElement, EmployeeFirstNamePath.ToList()) + ' ' + GetValue(xElement, EmployeeLastNamePath.ToList()),
+                Empid = GetValue(xElement, EmployeeObjectNumberPath),
+                Empname = GetValue(xElement, EmployeeFirstNamePath) + ' ' + GetValue(xElement, EmployeeLastNamePath),
                 Mgrid = "",
                 Mgrname = "",
                 Tableid = "",
@@ -48,7 +47,7 @@ namespace RestServer.Senders.ActionStrategies
                 Miscdescrip = "",
                 Sku = "",
                 Qty = "",
-                Amount = GetValue(xElement, CheckSubtotalPath.ToList()),
+                Amount = GetValue(xElement, CheckSubtotalPath),
                 Miscamount = ""
             };
         }
