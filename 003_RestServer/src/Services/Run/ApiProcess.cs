@@ -2,6 +2,8 @@ using System;
 using System.Threading;
 using RestServer.Services.Logging;
 using RestServer.Model.Abstraction;
+using RestServer.Models.Entities.Server;
+using RestServer.Models.Enums;
 using RestServer.Model.Enums;
 using RestServer.Services.Senders;
 using RestServer.Services.Process;
@@ -35,30 +37,28 @@ namespace RestServer.Services.Run
 
                     if (_queueModel.GetCount(QueueType.Api) > 0)
                     {
-                        RestServer.Models.Entities.Server.IXVEVO360DataModel dataModel;
+                        IXVEVO360DataModel dataModel;
+                        do
                         {
-                            do
+                            dataModel = _queueModel.Dequeue(QueueType.Api);
+                            if (dataModel != null)
                             {
-                                dataModel = _queueModel.Dequeue(QueueType.Api);
-                                if (dataModel != null)
+                                // Items that do not match the Database output pattern are
+                                // dequeued and dropped.
+                                if (checker.CheckPattern(dataModel, OutputType.Database))
                                 {
-                                    // Items that do not match the Database output pattern are
-                                    // dequeued and dropped.
-                                    if (checker.CheckPattern(dataModel, RestServer.Models.Enums.OutputType.Database))
+                                    try
                                     {
-                                        try
-                                        {
-                                            _process.ProcessData(dataModel);
-                                        }
-                                        catch (Exception e)
-                                        {
-                                            // A failed item is logged and the drain goes on with the next one.
-                                            Logger.Error(e);
-                                        }
+                                        _process.ProcessData(dataModel);
+                                    }
+                                    catch (Exception e)
+                                    {
+                                        // A failed item is logged and the drain goes on with the next one.
+                                        Logger.Error(e);
                                     }
                                 }
-                            } while (dataModel != null);
-                        }
+                            }
+                        } while (dataModel != null);
                     }
 
                     // Checked only after the queue is drained, so shutdown waits for pending

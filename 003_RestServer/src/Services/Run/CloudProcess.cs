@@ -5,6 +5,8 @@ using RestServer.Senders.ZalnoTo;
 using RestServer.Services;
 using RestServer.Services.Logging;
 using RestServer.Model.Abstraction;
+using RestServer.Models.Entities.Server;
+using RestServer.Models.Enums;
 using RestServer.Services.Senders;
 
 namespace RestServer.Services.Run
@@ -36,30 +38,28 @@ namespace RestServer.Services.Run
 
                     if (_queueModel.GetCount(QueueType.Cloud) > 0)
                     {
-                        RestServer.Models.Entities.Server.IXVEVO360DataModel dataModel;
+                        IXVEVO360DataModel dataModel;
+                        do
                         {
-                            do
+                            dataModel = _queueModel.Dequeue(QueueType.Cloud);
+                            if (dataModel != null)
                             {
-                                dataModel = _queueModel.Dequeue(QueueType.Cloud);
-                                if (dataModel != null)
+                                if (checker.CheckPattern(dataModel, OutputType.SolvoTro))
                                 {
-                                    if (checker.CheckPattern(dataModel, RestServer.Models.Enums.OutputType.SolvoTro))
+                                    // The trimmed payload is sent along with a flag saying
+                                    // whether it is JSON.
+                                    try
                                     {
-                                        // The trimmed payload is sent along with a flag saying
-                                        // whether it is JSON.
-                                        try
-                                        {
-                                            SendingOptionSetter.RunZalnoTo(dataModel.Data.Trim(), RestServer.Services.Senders.FileTypeStringExtensions.IsJson(dataModel.Data.Trim()));
-                                        }
-                                        catch (Exception e)
-                                        {
-                                            // A failed item is logged and the drain goes on with the next one.
-                                            Logger.Error(e);
-                                        }
+                                        SendingOptionSetter.RunZalnoTo(dataModel.Data.Trim(), FileTypeStringExtensions.IsJson(dataModel.Data.Trim()));
+                                    }
+                                    catch (Exception e)
+                                    {
+                                        // A failed item is logged and the drain goes on with the next one.
+                                        Logger.Error(e);
                                     }
                                 }
-                            } while (dataModel != null);
-                        }
+                            }
+                        } while (dataModel != null);
                     }
 
                     if (token.IsCancellationRequested)

@@ -5,6 +5,7 @@ using RestServer.Model.Enums;
 using RestServer.Services;
 using RestServer.Services.Senders;
 using RestServer.Model.Abstraction;
+using RestServer.Models.Entities.Server;
 using RestServer.Services.Senders.RestSender;
 
 namespace RestServer.Services.Run
@@ -17,12 +18,12 @@ namespace RestServer.Services.Run
     {
 
         private readonly IQueues _queueModel;
-        private readonly RestServer.Services.Senders.RestSender.RestSender _restSender;
+        private readonly RestSender _restSender;
 
         public RestProcess(IQueues queueModel)
         {
             _queueModel = queueModel;
-            _restSender = new RestServer.Services.Senders.RestSender.RestSender();
+            _restSender = new RestSender();
         }
         
         internal void Start(CancellationToken token)
@@ -35,17 +36,15 @@ namespace RestServer.Services.Run
 
                     if (_queueModel.GetCount(QueueType.Rest) > 0)
                     {
-                        RestServer.Models.Entities.Server.IXVEVO360DataModel dataModel;
+                        IXVEVO360DataModel dataModel;
+                        do
                         {
-                            do
+                            dataModel = _queueModel.Dequeue(QueueType.Rest);
+                            if (dataModel != null)
                             {
-                                dataModel = _queueModel.Dequeue(QueueType.Rest);
-                                if (dataModel != null)
-                                {
-                                    _restSender.Send(dataModel);
-                                }
-                            } while (dataModel != null);
-                        }
+                                _restSender.Send(dataModel);
+                            }
+                        } while (dataModel != null);
                     }
 
                     // Cancellation is only seen between passes, so a Wait that never returns keeps

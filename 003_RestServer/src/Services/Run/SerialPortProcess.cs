@@ -3,6 +3,8 @@ using System.Threading;
 using RestServer.Services;
 using RestServer.Services.Logging;
 using RestServer.Model.Abstraction;
+using RestServer.Models.Entities.Server;
+using RestServer.Models.Enums;
 using RestServer.Model.Enums;
 using RestServer.Services.Senders;
 using RestServer.Services.Senders.SerialPortSender;
@@ -16,9 +18,9 @@ namespace RestServer.Services.Run
     public class SerialPortProcess
     {
         private IQueues _queueModel;
-        private RestServer.Services.Senders.SerialPortSender.SerialPortSender _sender;
+        private SerialPortSender _sender;
 
-        public SerialPortProcess(IQueues queueModel, RestServer.Services.Senders.SerialPortSender.SerialPortSender sender)
+        public SerialPortProcess(IQueues queueModel, SerialPortSender sender)
         {
             _sender = sender;
             _queueModel = queueModel;
@@ -37,31 +39,29 @@ namespace RestServer.Services.Run
 
                     if (_queueModel.GetCount(QueueType.SerialPort) > 0)
                     {
-                        RestServer.Models.Entities.Server.IXVEVO360DataModel dataModel;
+                        IXVEVO360DataModel dataModel;
+                        // Dequeue returning null marks the queue as empty and ends the drain.
+                        do
                         {
-                            // Dequeue returning null marks the queue as empty and ends the drain.
-                            do
+                            dataModel = _queueModel.Dequeue(QueueType.SerialPort);
+                            if (dataModel != null)
                             {
-                                dataModel = _queueModel.Dequeue(QueueType.SerialPort);
-                                if (dataModel != null)
+                                if (checker.CheckPattern(dataModel, OutputType.SerialPort))
                                 {
-                                    if (checker.CheckPattern(dataModel, RestServer.Models.Enums.OutputType.SerialPort))
+                                    // Unlike the cloud path, the data is passed without
+                                    // trimming.
+                                    try
                                     {
-                                        // Unlike the cloud path, the data is passed without
-                                        // trimming.
-                                        try
-                                        {
-                                            _sender.Run(dataModel.Data);
-                                        }
-                                        catch (Exception e)
-                                        {
-                                            // A failed item is logged and the drain goes on with the next one.
-                                            Logger.Error(e);
-                                        }
+                                        _sender.Run(dataModel.Data);
+                                    }
+                                    catch (Exception e)
+                                    {
+                                        // A failed item is logged and the drain goes on with the next one.
+                                        Logger.Error(e);
                                     }
                                 }
-                            } while (dataModel != null);
-                        }
+                            }
+                        } while (dataModel != null);
                     }
 
                     if (token.IsCancellationRequested)
