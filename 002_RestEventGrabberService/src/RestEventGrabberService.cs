@@ -35,10 +35,9 @@ namespace RestEventGrabber.Service
                 Server serv = new Server(_config);
 
                 //Start the work
-                var cancel = _cancellationTokenSource;
                 // Starts the server on a pool thread so OnStart returns promptly to the Service
                 // Control Manager instead of blocking on it.
-                var post = System.Threading.Tasks.Task.Factory.StartNew(() => serv.Start(cancel), cancel.Token);
+                System.Threading.Tasks.Task.Factory.StartNew(() => serv.Start(_cancellationTokenSource), _cancellationTokenSource.Token);
             }
             catch (Exception ex)
             {

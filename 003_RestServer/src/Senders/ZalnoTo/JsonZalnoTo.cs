@@ -67,7 +67,7 @@ namespace RestServer.Senders.ZalnoTo
                     messageBuilder.AppendLine(lineToSend);
                 }
                 Logger.Info("Finish sending lines to the SOLLETIX cloud.");
-                Logger.Trace($"Message: {messageBuilder.ToString()}");
+                Logger.Trace($"Message: {messageBuilder}");
             }
             catch (Exception e)
             {

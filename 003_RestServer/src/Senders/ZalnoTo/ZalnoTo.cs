@@ -23,26 +23,18 @@ namespace RestServer.Senders.ZalnoTo
 
         public void SendDataToSolvoTro(string lineToSend)
         {
-            try
+            // A fresh GUID key per line, so uploads never overwrite each other and carry no
+            // order.
+            var guid = Guid.NewGuid().ToString();
+            var objectToSend = new PutObjectRequest
             {
-                // A fresh GUID key per line, so uploads never overwrite each other and carry no
-                // order.
-                var guid = Guid.NewGuid().ToString();
-                var objectToSend = new PutObjectRequest
-                {
-                    ContentBody = lineToSend,
-                    BucketName = _bucketName,
-                    Key = guid
-                };
-                var responseObject = new PutObjectResponse();
-                _client.PutObject(objectToSend);
-                Logger.Trace($"Message sent to cloud: {objectToSend.ContentBody.ToString()}");
-            }
-            catch (Exception)
-            {
-                // Upload errors are rethrown, so the caller logs the failure instead of a success.
-                throw;
-            }
+                ContentBody = lineToSend,
+                BucketName = _bucketName,
+                Key = guid
+            };
+            // Upload errors reach the caller, which logs the failure instead of a success.
+            _client.PutObject(objectToSend);
+            Logger.Trace($"Message sent to cloud: {objectToSend.ContentBody}");
         }
     }
 }

@@ -68,7 +68,7 @@ namespace RestServer.Services.Senders.Abstract
 
             return new OutputActionsModel
             {
-                Message = $"{dataWithActionBuilder.ToString()}"
+                Message = dataWithActionBuilder.ToString()
             };
         }
 
@@ -78,13 +78,10 @@ namespace RestServer.Services.Senders.Abstract
         /// </summary>
         private static string CreateLineToSend(string request, XElement element)
         {
-            var tStrategyFactory = new ActionStrategyFactory();
-            // The factory was just created and cannot be null, so only a null strategy leads to
-            // the fallback.
-            IActionStrategy actionStrategy = tStrategyFactory?.GetActionStrategy(request);
+            IActionStrategy actionStrategy = new ActionStrategyFactory().GetActionStrategy(request);
             if (actionStrategy != null)
             {
-                return $"{actionStrategy.GetActionModel(element).ToString()},";
+                return $"{actionStrategy.GetActionModel(element)},";
             }
             return "Empty_Action";
         }
