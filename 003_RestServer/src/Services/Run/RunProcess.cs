@@ -21,7 +21,7 @@ namespace RestServer.Services.Run
 
         private readonly ConfigModel _config;
         private readonly OutputConfigurator _outputConfigurator = new OutputConfigurator();
-        private readonly List<QueueType> _outputList = new List<QueueType>();
+        private readonly List<QueueType> _outputList;
         private readonly AutoResetEvent _apiReset = new AutoResetEvent(false);
         private readonly AutoResetEvent _serialPortReset = new AutoResetEvent(false);
         private readonly AutoResetEvent _cloudReset = new AutoResetEvent(false);

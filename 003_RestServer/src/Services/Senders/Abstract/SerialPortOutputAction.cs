@@ -386,9 +386,8 @@ namespace RestServer.Services.Senders.Abstract
                 return;
             }
 
-                _stringBuilder.Append(value);
-                AppendWhitespace();
-            
+            _stringBuilder.Append(value);
+            AppendWhitespace();
         }
 
         /// <summary>

@@ -111,7 +111,7 @@ namespace RestServer.Services.Senders.SerialPortSender
 
             foreach (var line in lines)
             {
-                foreach (var each in line.Split('\n').ToList())
+                foreach (var each in line.Split('\n'))
                 {
                     batchedCheckLineItems.Add(each);
                 }

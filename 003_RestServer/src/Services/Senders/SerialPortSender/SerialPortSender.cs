@@ -108,7 +108,7 @@ namespace RestServer.Services.Senders.SerialPortSender
                 {
                     // An '@' inside a produced line marks a further line break for the
                     // overlay.
-                    foreach (var receiptLine in each.Split('@').ToList())
+                    foreach (var receiptLine in each.Split('@'))
                     {
                         customDataFromDataGetterToSend.Add(receiptLine);
                     }

@@ -47,7 +47,7 @@ namespace RestServer.Services.Senders.SerialPortSender
 
             foreach (var line in lines)
             {
-                foreach (var each in line.Split(',').ToList())
+                foreach (var each in line.Split(','))
                 {
                     batchedCheckLineItems.Add(each);
                 }

@@ -78,7 +78,7 @@ namespace ZalnoTo.Creators.JSON
         private static void MakeActionsWhenTransaction(CheckDetail currentItem, int counter,
            Queue<Tuple<SOLLETIXActions, int>> actionsQueue)
         {
-            foreach (ItemDetail item in currentItem.ItemDetails.ToList())
+            foreach (ItemDetail item in currentItem.ItemDetails)
             {
                 // IsVoid and IsErrorCorrect are compared as the strings "0" and "1" and must not
                 // be null. Void wins over error correction when both are "1".
@@ -124,7 +124,7 @@ namespace ZalnoTo.Creators.JSON
         private static void MakeActionWhenDiscountOrder(CheckDetail currentItem, int counter,
             Queue<Tuple<SOLLETIXActions, int>> actionsQueue)
         {
-            foreach (var discountDetail in currentItem.DiscountDetails.ToList())
+            foreach (var discountDetail in currentItem.DiscountDetails)
             {
                 var addDiscountGlobalItem = Tuple.Create(SOLLETIXActions.Disc_Order, counter);
                 actionsQueue.Enqueue(addDiscountGlobalItem);
@@ -138,7 +138,7 @@ namespace ZalnoTo.Creators.JSON
         private static void MakeActionWhenTender(CheckDetail currentItem, int counter,
             Queue<Tuple<SOLLETIXActions, int>> actionsQueue)
         {
-            foreach (TenderDetail detail in currentItem.TenderDetails.ToList())
+            foreach (TenderDetail detail in currentItem.TenderDetails)
             {
                 if (!detail.TenderName.Equals("Change Due"))
                 {
@@ -174,7 +174,7 @@ namespace ZalnoTo.Creators.JSON
         {
             if (item.AssocItem != null)
             {
-                foreach (ItemDetail assocItem in item.AssocItem.ToList())
+                foreach (ItemDetail assocItem in item.AssocItem)
                 {
                     if (item.IsVoid.Equals("0") && item.IsErrorCorrect.Equals("0"))
                     {
