@@ -48,7 +48,7 @@ namespace RestServer.Senders.ActionStrategies
                 Mgrname = "",
                 Tableid = "",
                 Descrip = GetValue(xElement, DiscountNamePath),
-                Miscdescrip = discount + (string.IsNullOrEmpty(discount) ? "" : "%"),
+                Miscdescrip = discount + (string.IsNullOrEmpty(discount) ? "" : PercentSymbol),
                 Sku = "",
                 Qty = "",
                 Amount = GetValue(xElement, DiscountTotalPath),
